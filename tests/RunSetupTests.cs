@@ -10,7 +10,7 @@ public class RunSetupTests
     private string output;
 
     // Runs runSetup.exe as a user does: under mono, from stubs/, with a fresh registry folder.
-    private int run(string arguments)
+    private int run(string arguments, string setupExit = "0")
     {
         ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(bin, "runSetup.exe") + "\" " + arguments);
         start.WorkingDirectory = Path.Combine(bin, "../../../../stubs");
@@ -18,6 +18,7 @@ public class RunSetupTests
         start.RedirectStandardOutput = true;
         start.RedirectStandardError = true;
         start.EnvironmentVariables["REGISTRY"] = this.registry;
+        start.EnvironmentVariables["SETUP_EXIT"] = setupExit;
         using (Process process = Process.Start(start))
         {
             this.output = process.StandardOutput.ReadToEnd();
@@ -48,11 +49,12 @@ public class RunSetupTests
     }
 
     [Theory]
-    [InlineData("1.0.0.2")]
-    [InlineData("1.0.0.2 x")]
-    public void failsWithoutANumberAndWritesNothing(string arguments)
+    [InlineData("1.0.0.2", "0")]
+    [InlineData("1.0.0.2 x", "0")]
+    [InlineData("1.0.0.2 64", "2")]
+    public void failsWithoutANumberOrSetupAndWritesNothing(string arguments, string setupExit)
     {
-        Assert.NotEqual(0, this.run(arguments));
+        Assert.NotEqual(0, this.run(arguments, setupExit));
         Assert.False(Directory.Exists(this.registry));
     }
 }

@@ -26,7 +26,7 @@ namespace RDPActiveXTest2
         private void Form1_Load(object sender, EventArgs e)
         {
             // The timer is only created here and ticks once other code starts it.
-            this.timer1 = new Timer();
+            this.timer1 = new Timer(this.components);
             this.timer1.Interval = 200;
             this.timer1.Tick += new EventHandler(this.timer1_Tick);
         }
@@ -174,6 +174,7 @@ namespace RDPActiveXTest2
         private void InitializeComponent()
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(Form1));
+            this.components = new Container();
             this.progressBar1 = new ProgressBar();
             this.label1 = new Label();
             this.pictureBox1 = new PictureBox();

@@ -40,10 +40,14 @@ namespace runSetup
             setup.WindowStyle = ProcessWindowStyle.Hidden;
             var setupExe = new Process();
             setupExe.StartInfo = setup;
-            // Blocks until the installer exits. Its exit code is never checked, so the version is
-            // written back even if setup fails.
+            // Blocks until the installer exits. If setup fails or is cancelled, its exit code is
+            // passed on and the version is not written back.
             setupExe.Start();
             setupExe.WaitForExit();
+            if (setupExe.ExitCode != 0)
+            {
+                Environment.Exit(setupExe.ExitCode);
+            }
 
             // Executing the reg command
             var add = new ProcessStartInfo();
