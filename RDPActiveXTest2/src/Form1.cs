@@ -3,7 +3,6 @@ namespace RDPActiveXTest2
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
 
     public class Form1 : Form
@@ -180,10 +179,10 @@ namespace RDPActiveXTest2
             this.pictureBox1 = new PictureBox();
             ((ISupportInitialize) this.pictureBox1).BeginInit();
             base.SuspendLayout();
-            this.progressBar1.ForeColor = Color.FromArgb(0xff, 0x80, 0xff);
-            this.progressBar1.Location = new Point(14, 0x33);
+            this.progressBar1.ForeColor = Color.FromArgb(255, 128, 255);
+            this.progressBar1.Location = new Point(14, 51);
             this.progressBar1.Name = "progressBar1";
-            this.progressBar1.Size = new Size(0xcc, 12);
+            this.progressBar1.Size = new Size(204, 12);
             this.progressBar1.Style = ProgressBarStyle.Continuous;
             this.progressBar1.TabIndex = 0;
             this.label1.AutoSize = true;
@@ -193,15 +192,15 @@ namespace RDPActiveXTest2
             this.label1.TabIndex = 1;
             this.label1.Text = "連線中...";
             this.pictureBox1.Image = (Image) resources.GetObject("pictureBox1.Image");
-            this.pictureBox1.Location = new Point(0x88, 10);
+            this.pictureBox1.Location = new Point(136, 10);
             this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new Size(0x52, 0x1b);
+            this.pictureBox1.Size = new Size(82, 27);
             this.pictureBox1.SizeMode = PictureBoxSizeMode.Zoom;
             this.pictureBox1.TabIndex = 2;
             this.pictureBox1.TabStop = false;
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0xe4, 0x4b);
+            base.ClientSize = new Size(228, 75);
             base.Controls.Add(this.pictureBox1);
             base.Controls.Add(this.label1);
             base.Controls.Add(this.progressBar1);
